@@ -1,0 +1,4 @@
+public static class JEEnginePause
+{
+    public static bool SystemPaused;
+}

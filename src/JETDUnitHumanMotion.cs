@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class JETDUnitHumanMotion : MonoBehaviour
+{
+    public float backwardsFactor = 1;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SniperTravelBullet
+{
+    public class Bullet
+    {
+        public Ray ray;
+    }
+}

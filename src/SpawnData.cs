@@ -1,0 +1,4 @@
+namespace Assets.Scripts.LevelDesign
+{
+    public struct SpawnData {}
+}
