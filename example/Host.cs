@@ -16,6 +16,8 @@ public static class Host
         GameObject.live.Clear();
         started.Clear();
         synced.Clear();
+        Time.timeScale = 1;
+        JEEnginePause.SystemPaused = false;
         var manager = new GameObject().AddComponent<JENetworkManager>();
         manager.game = new GameObject();
         Unit().AddComponent<SniperHealth>();
