@@ -71,8 +71,8 @@ public static class Host
         {
             Time.unscaledDeltaTime = 0.02f;
             Time.deltaTime = 0.02f * Time.timeScale;
-            Array.ForEach(GameObject.live.FindAll(go => go.activeSelf && started.Add(go)).ToArray(), go => go.SendMessage("Start"));
-            Array.ForEach(GameObject.live.FindAll(go => go.activeSelf).ToArray(), go => go.SendMessage("Update"));
+            GameObject.live.FindAll(go => go.activeSelf && started.Add(go)).ForEach(go => go.SendMessage("Start"));
+            GameObject.live.FindAll(go => go.activeSelf).ForEach(go => go.SendMessage("Update"));
             foreach (var behaviour in GameObject.live.ConvertAll(go => go.GetComponent<NetworkBehaviour>()).FindAll(b => b != null))
             {
                 foreach (var field in behaviour.GetType().GetFields())
