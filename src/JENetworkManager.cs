@@ -34,7 +34,7 @@ public class JENetworkManager : MonoBehaviour
         return Singleton.players.Find(p => p.initialPlayerID == id);
     }
 
-    // On the server, when a player joins: its id, its spawn at the start of its path, and its start.
+    // On the server, a joining player's id, spawn at its path's start, and start.
     public void OnServerAddPlayer(JENetworkPlayerData player)
     {
         player.initialPlayerID = players.Count;

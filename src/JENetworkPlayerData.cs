@@ -302,14 +302,17 @@ public partial class JENetworkPlayerData : NetworkBehaviour
 
     void Update()
     {
-        OnUnitChange(0);
+        OnUnitChange(selectedVisualUnit);
         if (!isLocalPlayer)
         {
             if (localVisual != null)
             {
                 if(localVisual.GetHealth().IsDead)
                 {
-                    TakeDamage(Mathf.RoundToInt(localHealth));
+                    if(localHealth > 0)
+                    {
+                        TakeDamage(Mathf.RoundToInt(localHealth));
+                    }
                 }
                 else if(localVisual.GetHealth().CurrentHealth != localHealth)
                 {

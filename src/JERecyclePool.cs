@@ -3,8 +3,7 @@ using UnityEngine;
 
 namespace Assets.Scripts.System.Common
 {
-    // Copies of a prefab, a deactivated one used again before a new one is made. The scene has no
-    // parents nor layers: parent, layer and keep go unused.
+    // Copies of a prefab; an inactive one is used again. No parents nor layers here.
     public class JERecyclePool
     {
         private static Dictionary<GameObject, JERecyclePool> pools = new Dictionary<GameObject, JERecyclePool>();

@@ -14,7 +14,7 @@ public class JETDUnit : MonoBehaviour
     public float walkSpeed = 3;
     public bool slowDownWhenTurning = true;
 
-    // The velocity from the change of position since the last frame.
+    // The velocity from the last frame's move.
     public Vector3 deltaFrameVelocity;
     private Vector3 lastPosition;
 

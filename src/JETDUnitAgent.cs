@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The unit's path-finding agent, riding on the unit; its controller walks it after debugTarget.
+// The unit's path-finding agent, riding on the unit.
 public class JETDUnitAgent : MonoBehaviour
 {
     public GameObject debugTarget;

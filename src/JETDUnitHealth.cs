@@ -17,8 +17,7 @@ public class JETDUnitHealth : MonoBehaviour
         maxHealth = health;
     }
 
-    // Where a hit of that type lands. Objects have no parents here, so the head is one of its own,
-    // put on the unit when asked for.
+    // Where a hit of that type lands; the head is an object put on the unit when asked for.
     public Transform GetDamageTypeLocation(Globals.DamageType type)
     {
         if (type != Globals.DamageType.Headshot)

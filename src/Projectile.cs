@@ -9,7 +9,7 @@ public class Projectile : MonoBehaviour
     public Action<GameObject> OnFinished;
     private float flown;
 
-    // Its one caller gives no target, damage nor hit: the shot starts its flight and only flies.
+    // Its one caller gives no target, damage nor hit.
     public void SetAttackZone(JETDUnit attacker, JETDUnit target, GameObject zone, int damage, Globals.DamageType damageType, Transform hitEffect, Vector3 offset, bool homing)
     {
         flown = 0;

@@ -177,11 +177,11 @@ public class JobTests
         Assert.Equal(70, remote.currentHealth);
         Assert.Equal(70, remote.localVisual.GetHealth().CurrentHealth);
         Assert.Equal(80, SniperHealth.Current.GetTDUnit.GetHealth().CurrentHealth);
-        JENetworkPlayerData died = null;
-        remote.playerDiedEvent = player => died = player;
+        int deaths = 0;
+        remote.playerDiedEvent = player => deaths += player == remote ? 1 : 0;
         clientOfRemote.localVisual.GetHealth().CurrentHealth = 0;
-        Host.Frame();
-        Assert.Same(remote, died);
+        Host.Frame(3);
+        Assert.Equal(1, deaths);
     }
 
     [Fact]
@@ -221,6 +221,12 @@ public class JobTests
         Host.Frame();
         Assert.Equal(remote.transform.position, visual.transform.position);
         Assert.Equal(Vector3.zero, visual.deltaFrameVelocity);
+        var units = JENetworkManager.Singleton.unitsToSelectFrom;
+        units.Add(UnityEngine.Object.Instantiate(units[0].gameObject, rest, Quaternion.identity).GetComponent<JETDUnit>());
+        units[1].SlowFactor = 2;
+        remote.selectedVisualUnit = 1;
+        Host.Frame(2);
+        Assert.Equal(2, remote.localVisual.SlowFactor);
     }
 
     [Fact]

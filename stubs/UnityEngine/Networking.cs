@@ -1,5 +1,4 @@
-// A stand-in for Unity's UNet, not Unity itself. Commands and RPCs run where they are called (host
-// mode); the host sets isServer and isLocalPlayer.
+// A stand-in for Unity's UNet, not Unity itself. Commands and RPCs run where called (host mode).
 using System;
 using System.Collections.Generic;
 

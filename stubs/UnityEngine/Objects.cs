@@ -1,4 +1,4 @@
-// A stand-in for Unity's scene objects, not Unity itself. It keeps the live objects for the host.
+// A stand-in for Unity's scene objects, not Unity itself.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        // A copy of the object and its components; their references to one another point at the copies.
+        // Copied components' references to one another point at the copies.
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
             var copy = new GameObject { active = original.active };
