@@ -12,7 +12,7 @@ public partial class SniperCameraShake : MonoBehaviour
     public class ContinousShakeInstance
     {
         public float deltaTime;
-        public float cCurrentTime;
+        public float currentTime;
         public float distanceShakeCycle;
         public float shakeStrength;
         public bool playing;
@@ -54,7 +54,7 @@ public partial class SniperCameraShake : MonoBehaviour
     {
         var instance = new ContinousShakeInstance();
         instance.shakeStrength = shakeStrength;
-        instance.cCurrentTime = instance.deltaTime = deltaTime;
+        instance.currentTime = instance.deltaTime = deltaTime;
         instance.distanceShakeCycle = cycleTime;
         instance.playing = true;
 
@@ -76,17 +76,17 @@ public partial class SniperCameraShake : MonoBehaviour
             if (!instance.playing)
             {
                 // A stopped instance rewinds, so on resume the first shake waits a full cycle.
-                instance.cCurrentTime = instance.deltaTime;
+                instance.currentTime = instance.deltaTime;
             }
             else
             {
-                instance.cCurrentTime -= Time.deltaTime;
+                instance.currentTime -= Time.deltaTime;
                 // Fires once a full cycle has elapsed; deltaTime only offsets the start. With
                 // deltaTime 0.2 and cycle 1, it counts 0.2 down to -0.8, shakes, then adds 1 back
                 // to 0.2.
-                if (instance.cCurrentTime <= -(instance.distanceShakeCycle - instance.deltaTime))
+                if (instance.currentTime <= -(instance.distanceShakeCycle - instance.deltaTime))
                 {
-                    instance.cCurrentTime += instance.distanceShakeCycle - instance.deltaTime + instance.deltaTime;
+                    instance.currentTime += instance.distanceShakeCycle;
                     DoShake(0, instance.shakeStrength);
                 }
             }
@@ -122,7 +122,7 @@ public partial class SniperCameraShake : MonoBehaviour
         else if (Shaking)
         {
             transform.localPosition = OriginalPos;
-            transform.localRotation = new Quaternion(OriginalRot.x, OriginalRot.y, OriginalRot.z, OriginalRot.w);
+            transform.localRotation = OriginalRot;
             Shaking = false;
         }
     }

@@ -70,7 +70,7 @@ public class JobTests
             shakes += !wasShaking && shaker.Shaking ? 1 : 0;
         }
         Assert.Equal(4, shakes);
-        Assert.Equal(shake.deltaTime, shake.cCurrentTime);
+        Assert.Equal(shake.deltaTime, shake.currentTime);
     }
 
     [Fact]
