@@ -107,7 +107,7 @@ public partial class JENetworkPlayerData : NetworkBehaviour
         {
             if(localVisual.attackSystem != null && localVisual.attackSystem.fire != null)
             {
-                localVisual.tdAnimation.PlayAction(localVisual.attackSystem.fire, 1 * localVisual.SlowFactor);
+                localVisual.tdAnimation.PlayAction(localVisual.attackSystem.fire, localVisual.SlowFactor);
             }
 
             if (JENetworkManager.Singleton.fireProjectile != null)
@@ -117,10 +117,9 @@ public partial class JENetworkPlayerData : NetworkBehaviour
                     projectiles     = JERecyclePool.CreateRecyclePool(JENetworkManager.Singleton.fireProjectile.gameObject, false);
                 }
                 
-                GameObject production = null;           
-                production = projectiles.Create(localVisual.GetHealth().GetDamageTypeLocation(Globals.DamageType.Headshot).transform.position, Quaternion.LookRotation(dir), -1);
+                GameObject production = projectiles.Create(localVisual.GetHealth().GetDamageTypeLocation(Globals.DamageType.Headshot).transform.position, Quaternion.LookRotation(dir), -1);
 
-                Projectile projectile = production.GetComponent(typeof(Projectile)) as Projectile;
+                Projectile projectile = production.GetComponent<Projectile>();
 
                 projectile.SetAttackZone(null, null, null, 0, Globals.DamageType.Normal, null, Vector3.zero, false);
                 projectile.OnFinished = ProjectileFinished;
@@ -311,7 +310,7 @@ public partial class JENetworkPlayerData : NetworkBehaviour
                 {
                     if(localHealth > 0)
                     {
-                        TakeDamage(Mathf.RoundToInt(localHealth));
+                        TakeDamage(localHealth);
                     }
                 }
                 else if(localVisual.GetHealth().CurrentHealth != localHealth)
@@ -337,9 +336,9 @@ public partial class JENetworkPlayerData : NetworkBehaviour
                 {
 
                     Transform target    = localVisual.GetComponent<JETDUnitPlayerController>().agent.transform;
-                    Vector3 my_tragetpos  = Vector3.Lerp(localVisual.transform.position, transform.position, 1);
-                    localVisual.transform.position = my_tragetpos;
-                    target.position = my_tragetpos;
+                    Vector3 targetPos  = Vector3.Lerp(localVisual.transform.position, transform.position, 1);
+                    localVisual.transform.position = targetPos;
+                    target.position = targetPos;
 
                     localVisual.UnitHasTeleported();
                 }
