@@ -20,14 +20,14 @@ public partial class SniperCameraShake : MonoBehaviour
 
     public class SimpleShake
     {
-        public float shakeIntensinty;
+        public float shakeIntensity;
         public float time;
         public float shakePerTime;
         public SimpleShake(float t,float s)
         {
             shakePerTime = s / t;
             time = t;
-            shakeIntensinty = s;
+            shakeIntensity = s;
         }
     }
 
